@@ -696,7 +696,7 @@ namespace WindowsApplication2
 
     private void Timer1_Tick(object sender, EventArgs e)
     {
-      foreach (string strAddress in Strings.Split(this.txtAddress.Text, "\r\n", -1, CompareMethod.Binary))
+      foreach (string strAddress in this.txtAddress.Lines)
       {
         if (!this.gotoPing(strAddress))
           Interaction.MsgBox((object) (strAddress + "网络通信异常，请检测"), MsgBoxStyle.OkOnly, (object) null);

@@ -1,0 +1,14 @@
+using System;
+using System.Windows.Forms;
+
+namespace WindowsApplication2
+{
+  internal static class Program
+  {
+    [STAThread]
+    private static void Main()
+    {
+      Application.Run((Form) new 网络检测());
+    }
+  }
+}
