@@ -154,8 +154,9 @@ namespace Tests
         int id = ((Process) process.GetValue((object) form)).Id;
         try
         {
-          Pump(() => Regex.Matches(info.Text, "bytes from 127\\.0\\.0\\.1").Count >= 2, 5000);
-          Assert.True(Regex.Matches(info.Text, "bytes from 127\\.0\\.0\\.1").Count >= 2);
+          Func<int> replies = () => Regex.Matches(info.Text, "bytes from 127\\.0\\.0\\.1").Count;
+          Pump(() => replies() >= 2, 5000);
+          Assert.True(replies() >= 2);
           Get<Button>(form, "Button3").PerformClick();
           Pump(() => false, 300);
           string stopped = info.Text;
