@@ -578,7 +578,7 @@ namespace WindowsApplication2
 
     private void Button1_Click(object sender, EventArgs e)
     {
-      int num = Conversions.ToInteger(this.TextBox3.Text);
+      int num = checked ((int) Math.Round(Conversion.Val(this.TextBox3.Text)));
       this.Button1.Enabled = false;
       this.Timer1.Interval = checked (60000 * num);
       this.Timer1.Enabled = true;
@@ -589,8 +589,8 @@ namespace WindowsApplication2
       Ping ping = new Ping();
       int num1 = 0;
       int num2 = 0;
-      int num3 = Conversions.ToInteger(this.TextBox1.Text);
-      int num4 = Conversions.ToInteger(this.TextBox2.Text);
+      int num3 = checked ((int) Math.Round(Conversion.Val(this.TextBox1.Text)));
+      int num4 = checked ((int) Math.Round(Conversion.Val(this.TextBox2.Text)));
       int startvalue = 1;
       int num5 = num3;
       int num6 = startvalue;
@@ -627,6 +627,7 @@ namespace WindowsApplication2
         }
         checked { ++num6; }
       }
+      ping.Dispose();
       float num7 = (float) ((double) num1 / (double) num3);
       TextBox txtInfo3 = this.txtInfo;
       txtInfo3.Text = txtInfo3.Text + "平均：" + Conversions.ToString(num7) + "毫秒\r\n";
@@ -665,6 +666,7 @@ namespace WindowsApplication2
       processStartInfo.UseShellExecute = false;
       processStartInfo.RedirectStandardOutput = true;
       processStartInfo.CreateNoWindow = true;
+      this.Button3_Click(sender, e);
       this._process = new Process();
       this._process.StartInfo = processStartInfo;
       this._process.OutputDataReceived += new DataReceivedEventHandler(this.Process1_OutputDataReceived);
@@ -690,17 +692,21 @@ namespace WindowsApplication2
       if (this._process == null)
         return;
       this._process.CancelOutputRead();
+      if (!this._process.HasExited)
+        this._process.Kill();
       this._process.Close();
       this._process = (Process) null;
     }
 
     private void Timer1_Tick(object sender, EventArgs e)
     {
+      this.Timer1.Enabled = false;
       foreach (string strAddress in this.txtAddress.Lines)
       {
-        if (!this.gotoPing(strAddress))
+        if (Operators.CompareString(Strings.Trim(strAddress), "", false) != 0 && !this.gotoPing(strAddress))
           Interaction.MsgBox((object) (strAddress + "网络通信异常，请检测"), MsgBoxStyle.OkOnly, (object) null);
       }
+      this.Timer1.Enabled = !this.Button1.Enabled;
     }
 
     private void Button4_Click(object sender, EventArgs e)

@@ -24,6 +24,19 @@ namespace Tests
       return typeof (网络检测).GetMethod(name, Members).Invoke((object) form, args);
     }
 
+    private static bool Running(int id)
+    {
+      try
+      {
+        using (Process process = Process.GetProcessById(id))
+          return !process.HasExited;
+      }
+      catch (ArgumentException)
+      {
+        return false;
+      }
+    }
+
     private static void Pump(Func<bool> done, int milliseconds)
     {
       Stopwatch watch = Stopwatch.StartNew();
@@ -106,7 +119,7 @@ namespace Tests
         guard.Start();
         Get<TextBox>(form, "TextBox1").Text = "2";
         Get<TextBox>(form, "TextBox2").Text = "1000";
-        Get<TextBox>(form, "txtAddress").Text = "127.0.0.1\nlocalhost";
+        Get<TextBox>(form, "txtAddress").Text = "127.0.0.1\n\nlocalhost\n";
         Call(form, "Timer1_Tick", null, EventArgs.Empty);
         Assert.False(warned);
         Assert.Equal(2, Regex.Matches(Get<TextBox>(form, "txtInfo").Text, "平均：[0-9.]+毫秒\r\n错误：0\r\n").Count);
@@ -151,26 +164,34 @@ namespace Tests
         Assert.Null(process.GetValue((object) form));
         Get<TextBox>(form, "iptext").Text = "127.0.0.1";
         Get<Button>(form, "Button2").PerformClick();
+        int first = ((Process) process.GetValue((object) form)).Id;
+        Get<Button>(form, "Button2").PerformClick();
         int id = ((Process) process.GetValue((object) form)).Id;
         try
         {
+          Pump(() => !Running(first), 1000);
+          Assert.False(Running(first));
           Func<int> replies = () => Regex.Matches(info.Text, "bytes from 127\\.0\\.0\\.1").Count;
           Pump(() => replies() >= 2, 5000);
           Assert.True(replies() >= 2);
           Get<Button>(form, "Button3").PerformClick();
-          Pump(() => false, 300);
+          Pump(() => !Running(id), 300);
+          Assert.False(Running(id));
           string stopped = info.Text;
           Pump(() => false, 2500);
           Assert.Equal(stopped, info.Text);
         }
         finally
         {
-          try
+          foreach (int started in new int[] { first, id })
           {
-            Process.GetProcessById(id).Kill();
-          }
-          catch (Exception)
-          {
+            try
+            {
+              Process.GetProcessById(started).Kill();
+            }
+            catch (Exception)
+            {
+            }
           }
         }
       }
