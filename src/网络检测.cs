@@ -578,66 +578,55 @@ namespace WindowsApplication2
 
     private void Button1_Click(object sender, EventArgs e)
     {
-      int num = checked ((int) Math.Round(Conversion.Val(this.TextBox3.Text)));
+      int minutes = checked ((int) Math.Round(Conversion.Val(this.TextBox3.Text)));
       this.Button1.Enabled = false;
-      this.Timer1.Interval = checked (60000 * num);
+      this.Timer1.Interval = checked (60000 * minutes);
       this.Timer1.Enabled = true;
     }
 
     private bool gotoPing(string ipaddr)
     {
       Ping ping = new Ping();
-      int num1 = 0;
-      int num2 = 0;
-      int num3 = checked ((int) Math.Round(Conversion.Val(this.TextBox1.Text)));
-      int num4 = checked ((int) Math.Round(Conversion.Val(this.TextBox2.Text)));
-      int startvalue = 1;
-      int num5 = num3;
-      int num6 = startvalue;
-      while (num6 <= num5)
+      int totalTime = 0;
+      int errorCount = 0;
+      int packetCount = checked ((int) Math.Round(Conversion.Val(this.TextBox1.Text)));
+      int delayLimit = checked ((int) Math.Round(Conversion.Val(this.TextBox2.Text)));
+      int packet = 1;
+      while (packet <= packetCount)
       {
         try
         {
           PingReply reply = ping.Send(ipaddr);
           if (reply.Status != IPStatus.Success)
           {
-            TextBox txtInfo1 = this.txtInfo;
-            txtInfo1.Text = txtInfo1.Text + "地址：" + ipaddr + "\r\n";
-            TextBox txtInfo2 = this.txtInfo;
-            txtInfo2.Text = txtInfo2.Text + "失败：" + ((Enum) reply.Status).ToString() + "\r\n";
-            checked { ++num2; }
+            this.txtInfo.Text += "地址：" + ipaddr + "\r\n";
+            this.txtInfo.Text += "失败：" + reply.Status.ToString() + "\r\n";
+            checked { ++errorCount; }
           }
           else
           {
-            TextBox txtInfo1 = this.txtInfo;
-            txtInfo1.Text = txtInfo1.Text + reply.Address.ToString() + " - " + Conversions.ToString(reply.RoundtripTime) + "ms\r\n";
-            checked { num1 = (int) (num1 + reply.RoundtripTime); }
+            this.txtInfo.Text += reply.Address.ToString() + " - " + Conversions.ToString(reply.RoundtripTime) + "ms\r\n";
+            checked { totalTime = (int) (totalTime + reply.RoundtripTime); }
           }
         }
         catch (Exception ex)
         {
           ProjectData.SetProjectError(ex);
-          Exception exception = ex;
-          TextBox txtInfo1 = this.txtInfo;
-          txtInfo1.Text = txtInfo1.Text + "地址：" + ipaddr + "\r\n";
-          TextBox txtInfo2 = this.txtInfo;
-          txtInfo2.Text = txtInfo2.Text + "Ping发生错误：" + exception.Message + "\r\n";
-          checked { ++num2; }
+          this.txtInfo.Text += "地址：" + ipaddr + "\r\n";
+          this.txtInfo.Text += "Ping发生错误：" + ex.Message + "\r\n";
+          checked { ++errorCount; }
           ProjectData.ClearProjectError();
         }
-        checked { ++num6; }
+        checked { ++packet; }
       }
       ping.Dispose();
-      float num7 = (float) ((double) num1 / (double) num3);
-      TextBox txtInfo3 = this.txtInfo;
-      txtInfo3.Text = txtInfo3.Text + "平均：" + Conversions.ToString(num7) + "毫秒\r\n";
-      TextBox txtInfo4 = this.txtInfo;
-      txtInfo4.Text = txtInfo4.Text + "错误：" + Conversions.ToString(num2) + "\r\n";
-      TextBox txtInfo5 = this.txtInfo;
-      txtInfo5.Text = txtInfo5.Text + "--------------------\r\n";
+      float average = (float) ((double) totalTime / packetCount);
+      this.txtInfo.Text += "平均：" + Conversions.ToString(average) + "毫秒\r\n";
+      this.txtInfo.Text += "错误：" + Conversions.ToString(errorCount) + "\r\n";
+      this.txtInfo.Text += "--------------------\r\n";
       this.txtInfo.Select(checked (this.txtInfo.Text.Length - 1), 0);
       this.txtInfo.ScrollToCaret();
-      return !(num2 > 0 | (double) num7 > (double) num4);
+      return !(errorCount > 0 | (double) average > (double) delayLimit);
     }
 
     private void Form1_Resize(object sender, EventArgs e)
@@ -765,8 +754,7 @@ namespace WindowsApplication2
 
     private void AddMessage(string msg)
     {
-      TextBox txtInfo = this.txtInfo;
-      txtInfo.Text = txtInfo.Text + msg + Environment.NewLine;
+      this.txtInfo.Text += msg + Environment.NewLine;
       this.txtInfo.Select(checked (this.txtInfo.Text.Length - 1), 0);
       this.txtInfo.ScrollToCaret();
     }
