@@ -8,7 +8,7 @@ namespace WindowsApplication2
     [STAThread]
     private static void Main()
     {
-      Application.Run((Form) new 网络检测());
+      Application.Run(new 网络检测());
     }
   }
 }

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -62,8 +61,8 @@ namespace WindowsApplication2
     {
       this.Resize += new EventHandler(this.Form1_Resize);
       this.Load += new EventHandler(this.Form1_Load);
-      网络检测.__ENCAddToList((object) this);
-      this._process = (Process) null;
+      网络检测.__ENCAddToList(this);
+      this._process = null;
       this.InitializeComponent();
     }
 
@@ -74,7 +73,7 @@ namespace WindowsApplication2
       bool lockTaken = false;
       try
       {
-        Monitor.Enter((object) weakReferenceList, ref lockTaken);
+        Monitor.Enter(weakReferenceList, ref lockTaken);
         if (网络检测.__ENCList.Count == 网络检测.__ENCList.Capacity)
         {
           int num = 0;
@@ -96,7 +95,7 @@ namespace WindowsApplication2
       finally
       {
         if (lockTaken)
-          Monitor.Exit((object) weakReferenceList);
+          Monitor.Exit(weakReferenceList);
       }
     }
 
@@ -118,7 +117,7 @@ namespace WindowsApplication2
     [DebuggerStepThrough]
     private void InitializeComponent()
     {
-      this.components = (IContainer) new System.ComponentModel.Container();
+      this.components = new System.ComponentModel.Container();
       ComponentResourceManager resources = new ComponentResourceManager(typeof (网络检测));
       this.Button1 = new Button();
       this.txtAddress = new TextBox();
@@ -188,11 +187,11 @@ namespace WindowsApplication2
       this.Button2.UseVisualStyleBackColor = true;
       this.Process1.StartInfo.Domain = "";
       this.Process1.StartInfo.LoadUserProfile = false;
-      this.Process1.StartInfo.Password = (System.Security.SecureString) null;
-      this.Process1.StartInfo.StandardErrorEncoding = (Encoding) null;
-      this.Process1.StartInfo.StandardOutputEncoding = (Encoding) null;
+      this.Process1.StartInfo.Password = null;
+      this.Process1.StartInfo.StandardErrorEncoding = null;
+      this.Process1.StartInfo.StandardOutputEncoding = null;
       this.Process1.StartInfo.UserName = "";
-      this.Process1.SynchronizingObject = (System.ComponentModel.ISynchronizeInvoke) this;
+      this.Process1.SynchronizingObject = this;
       this.Button3.Location = new Point(296, 398);
       this.Button3.Name = "Button3";
       this.Button3.Size = new Size(79, 24);
@@ -205,12 +204,12 @@ namespace WindowsApplication2
       this.Button4.TabIndex = 8;
       this.Button4.Text = "停止";
       this.Button4.UseVisualStyleBackColor = true;
-      this.GroupBox1.Controls.Add((Control) this.TextBox3);
-      this.GroupBox1.Controls.Add((Control) this.Label5);
-      this.GroupBox1.Controls.Add((Control) this.TextBox2);
-      this.GroupBox1.Controls.Add((Control) this.Label4);
-      this.GroupBox1.Controls.Add((Control) this.TextBox1);
-      this.GroupBox1.Controls.Add((Control) this.Label3);
+      this.GroupBox1.Controls.Add(this.TextBox3);
+      this.GroupBox1.Controls.Add(this.Label5);
+      this.GroupBox1.Controls.Add(this.TextBox2);
+      this.GroupBox1.Controls.Add(this.Label4);
+      this.GroupBox1.Controls.Add(this.TextBox1);
+      this.GroupBox1.Controls.Add(this.Label3);
       this.GroupBox1.Location = new Point(280, 153);
       this.GroupBox1.Name = "GroupBox1";
       this.GroupBox1.Size = new Size(111, 160);
@@ -253,16 +252,16 @@ namespace WindowsApplication2
       this.AutoScaleDimensions = new SizeF(6f, 12f);
       this.AutoScaleMode = AutoScaleMode.Font;
       this.ClientSize = new Size(671, 435);
-      this.Controls.Add((Control) this.GroupBox1);
-      this.Controls.Add((Control) this.Button4);
-      this.Controls.Add((Control) this.Button3);
-      this.Controls.Add((Control) this.Button2);
-      this.Controls.Add((Control) this.iptext);
-      this.Controls.Add((Control) this.Label2);
-      this.Controls.Add((Control) this.Label1);
-      this.Controls.Add((Control) this.txtInfo);
-      this.Controls.Add((Control) this.txtAddress);
-      this.Controls.Add((Control) this.Button1);
+      this.Controls.Add(this.GroupBox1);
+      this.Controls.Add(this.Button4);
+      this.Controls.Add(this.Button3);
+      this.Controls.Add(this.Button2);
+      this.Controls.Add(this.iptext);
+      this.Controls.Add(this.Label2);
+      this.Controls.Add(this.Label1);
+      this.Controls.Add(this.txtInfo);
+      this.Controls.Add(this.txtAddress);
+      this.Controls.Add(this.Button1);
       this.Icon = (Icon) resources.GetObject("$this.Icon");
       this.MaximizeBox = false;
       this.Name = nameof (网络检测);
@@ -665,10 +664,9 @@ namespace WindowsApplication2
 
     private void Process1_OutputDataReceived(object sender, DataReceivedEventArgs e)
     {
-      网络检测.AddMessageHandler addMessageHandler = new 网络检测.AddMessageHandler(this.AddMessage);
       if (!this.txtInfo.InvokeRequired)
         return;
-      this.txtInfo.Invoke((Delegate) addMessageHandler, (object) e.Data);
+      this.txtInfo.Invoke(new AddMessageHandler(this.AddMessage), e.Data);
     }
 
     private void Form1_Load(object sender, EventArgs e)
@@ -684,7 +682,7 @@ namespace WindowsApplication2
       if (!this._process.HasExited)
         this._process.Kill();
       this._process.Close();
-      this._process = (Process) null;
+      this._process = null;
     }
 
     private void Timer1_Tick(object sender, EventArgs e)
@@ -693,7 +691,7 @@ namespace WindowsApplication2
       foreach (string strAddress in this.txtAddress.Lines)
       {
         if (Operators.CompareString(Strings.Trim(strAddress), "", false) != 0 && !this.gotoPing(strAddress))
-          Interaction.MsgBox((object) (strAddress + "网络通信异常，请检测"), MsgBoxStyle.OkOnly, (object) null);
+          Interaction.MsgBox(strAddress + "网络通信异常，请检测", MsgBoxStyle.OkOnly, null);
       }
       this.Timer1.Enabled = !this.Button1.Enabled;
     }

@@ -16,12 +16,12 @@ namespace Tests
 
     private static T Get<T>(网络检测 form, string name)
     {
-      return (T) typeof (网络检测).GetProperty(name, Members).GetValue((object) form);
+      return (T) typeof (网络检测).GetProperty(name, Members).GetValue(form);
     }
 
     private static object Call(网络检测 form, string name, params object[] args)
     {
-      return typeof (网络检测).GetMethod(name, Members).Invoke((object) form, args);
+      return typeof (网络检测).GetMethod(name, Members).Invoke(form, args);
     }
 
     private static bool Running(int id)
@@ -40,7 +40,7 @@ namespace Tests
     private static void Pump(Func<bool> done, int milliseconds)
     {
       Stopwatch watch = Stopwatch.StartNew();
-      while (!done() && watch.ElapsedMilliseconds < (long) milliseconds)
+      while (!done() && watch.ElapsedMilliseconds < milliseconds)
       {
         Application.DoEvents();
         Thread.Sleep(20);
@@ -140,7 +140,7 @@ namespace Tests
           foreach (char key in "a7\b")
           {
             KeyPressEventArgs e = new KeyPressEventArgs(key);
-            keyPress.Invoke((object) box, new object[] { (object) e });
+            keyPress.Invoke(box, new object[] { e });
             Assert.Equal(key == 'a', e.Handled);
           }
           box.Text = "";
@@ -161,12 +161,12 @@ namespace Tests
         FieldInfo process = typeof (网络检测).GetField("_process", Members);
         Get<TextBox>(form, "iptext").Text = "a b";
         Get<Button>(form, "Button2").PerformClick();
-        Assert.Null(process.GetValue((object) form));
+        Assert.Null(process.GetValue(form));
         Get<TextBox>(form, "iptext").Text = "127.0.0.1";
         Get<Button>(form, "Button2").PerformClick();
-        int first = ((Process) process.GetValue((object) form)).Id;
+        int first = ((Process) process.GetValue(form)).Id;
         Get<Button>(form, "Button2").PerformClick();
-        int id = ((Process) process.GetValue((object) form)).Id;
+        int id = ((Process) process.GetValue(form)).Id;
         try
         {
           Pump(() => !Running(first), 1000);
